@@ -1,0 +1,80 @@
+using System;
+using UnityEngine;
+using UnityEngine.UI;
+
+public abstract class ItemChangePanel : PopupPanel
+{
+    private ShopData mShopData;
+
+    public abstract GameManager.eAdsTag adsTag { get; }
+    public abstract string attributeNameKey { get; }
+    public abstract float attributeMaxValue { get; }
+    public abstract float attributeValue { get; }
+    public abstract string descriptionKey { get; }
+    public abstract string displayIcon { get; }
+
+    public static T Create<T>(Transform parent, Action onClose) where T : ItemChangePanel
+    {
+        T panel = YHUtils.Instantiate("UI/" + typeof(T).Name, parent).AddComponent<T>();
+        panel.onClose += onClose;
+        return panel;
+    }
+
+    public ShopData shopData
+    {
+        get { return mShopData; }
+        set
+        {
+            mShopData = value;
+            Find<Text>("name").text = value.name;
+            Find<Image>("icon").sprite = UGUIAtlas.GetSprite(displayIcon);
+            Find<Text>("attrName").text = GameManager.GetText(attributeNameKey);
+            Find<Image>("bar").fillAmount = attributeValue / attributeMaxValue;
+            Find<Text>("value").text = attributeValue.ToString();
+            Find<Text>("desc").text = GameManager.GetText(descriptionKey);
+            CustomButton ok = Find<CustomButton>("ok");
+            ok.SetAdsTag(adsTag);
+            ok.onClick = OnOkClick;
+            Debug.Log(string.Format("{0}: {1} ({2}/{3})", GetType().Name, value.key, attributeValue, attributeMaxValue));
+        }
+    }
+
+    #region UNITY_DELEGATE
+
+    protected override void Awake()
+    {
+        base.Awake();
+        Find<CustomButton>("close").onClick = Close;
+    }
+    #endregion
+
+    private T Find<T>(string childName) where T : Component
+    {
+        return YHUtils.FindGameObjectByNameInAllChildren(gameObject, childName).GetComponent<T>();
+    }
+
+    private void OnOkClick()
+    {
+        GameManager.TrackAd(GameManager.eTrackAdBehavior.gt_ad_button_click, adsTag, shopData.key);
+        GameApplication.Instance.ShowRewardedAd(adsTag.ToString(), (watched) =>
+        {
+            if (watched)
+            {
+                if (shopData.type == ShopData.ItemType.motor)
+                {
+                    ShopManager.Instance.selectedMotorcycle = (ShopDataMotorcycle)shopData;
+                }
+                else
+                {
+                    ShopManager.Instance.selectedWeapon = (ShopDataWeapon)shopData;
+                }
+                GameManager.TrackAd(GameManager.eTrackAdBehavior.gt_ad_reward_success, adsTag, shopData.key);
+                Close();
+            }
+            else
+            {
+                GameManager.TrackAd(GameManager.eTrackAdBehavior.gt_ad_reward_fail, adsTag, shopData.key);
+            }
+        });
+    }
+}

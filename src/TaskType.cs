@@ -1,0 +1,11 @@
+public enum TaskType
+{
+    beat,
+    win,
+    pass,
+    fullBloodPass,
+    accelerate,
+    coin,
+    meters,
+    treasure
+}
