@@ -26,13 +26,13 @@ public abstract class ItemChangePanel : PopupPanel
         set
         {
             mShopData = value;
-            Find<Text>("name").text = value.name;
-            Find<Image>("icon").sprite = UGUIAtlas.GetSprite(displayIcon);
-            Find<Text>("attrName").text = GameManager.GetText(attributeNameKey);
-            Find<Image>("bar").fillAmount = attributeValue / attributeMaxValue;
-            Find<Text>("value").text = attributeValue.ToString();
-            Find<Text>("desc").text = GameManager.GetText(descriptionKey);
-            CustomButton ok = Find<CustomButton>("ok");
+            YHUtils.FindComponent<Text>(gameObject, "name").text = value.name;
+            YHUtils.FindComponent<Image>(gameObject, "icon").sprite = UGUIAtlas.GetSprite(displayIcon);
+            YHUtils.FindComponent<Text>(gameObject, "attrName").text = GameManager.GetText(attributeNameKey);
+            YHUtils.FindComponent<Image>(gameObject, "bar").fillAmount = attributeValue / attributeMaxValue;
+            YHUtils.FindComponent<Text>(gameObject, "value").text = attributeValue.ToString();
+            YHUtils.FindComponent<Text>(gameObject, "desc").text = GameManager.GetText(descriptionKey);
+            CustomButton ok = YHUtils.FindComponent<CustomButton>(gameObject, "ok");
             ok.SetAdsTag(adsTag);
             ok.onClick = OnOkClick;
             Debug.Log(string.Format("{0}: {1} ({2}/{3})", GetType().Name, value.key, attributeValue, attributeMaxValue));
@@ -44,14 +44,9 @@ public abstract class ItemChangePanel : PopupPanel
     protected override void Awake()
     {
         base.Awake();
-        Find<CustomButton>("close").onClick = Close;
+        YHUtils.FindComponent<CustomButton>(gameObject, "close").onClick = Close;
     }
     #endregion
-
-    private T Find<T>(string childName) where T : Component
-    {
-        return YHUtils.FindGameObjectByNameInAllChildren(gameObject, childName).GetComponent<T>();
-    }
 
     private void OnOkClick()
     {

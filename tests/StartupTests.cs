@@ -1,0 +1,99 @@
+using System;
+using System.IO;
+using System.Reflection;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class StartupTests : World
+{
+    internal static string Logged(Action a)
+    {
+        var o = Console.Out; var w = new StringWriter(); Console.SetOut(w);
+        try { a(); } finally { Console.SetOut(o); }
+        return w.ToString();
+    }
+
+    static string Scene => SceneManager.GetActiveScene().name;
+
+    [Fact]
+    public void StartInitsLogsInThenSplashesIntoGameSceneThroughLoading()
+    {
+        Assert.Contains("[SDK] Login", Logged(() => SceneManager.LoadScene("Start")));
+        Assert.NotNull(typeof(ShopManager).GetField("sInstance", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null));
+        Assert.NotNull(GameApplication.Instance.GetComponent<TaskManager>());
+        Run(1.1f);
+        Assert.Equal("Start", Scene);
+        var log = Logged(() => Run(0.3f));
+        Assert.Contains("ShowBanner", log);
+        Assert.Contains("Loading scene: GameScene", log);
+        Assert.Equal("GameScene", Scene);
+    }
+
+    [Fact]
+    public void ChannelChoosesAdsRealNameAndLanguage()
+    {
+        string Convert(string s) => ((Func<string, string>)typeof(ConfigManager).GetField("onLanguageConvert", BindingFlags.Static | BindingFlags.NonPublic).GetValue(null))(s);
+        var system = Application.systemLanguage;
+        GameApplication.StartupScene = "";
+        try
+        {
+            Environment.SetEnvironmentVariable("YH_CHANNEL", "ios_appstore");
+            Assert.Contains("ManuallyInitializeAds YH_APPLOVING_ADS", Logged(() => SceneManager.LoadScene("Start")));
+            Run(2);
+            Assert.Equal(("Start", 1f, false), (Scene, UnityEngine.Object.FindObjectOfType<SplashNode>().GetComponent<CanvasGroup>().alpha, GameManager.needRealNameVerified));
+            Assert.Equal(("english", "french"), (Convert("chinese"), Convert("french")));
+            GameApplication.Instance.channel = YHApplication.Channel.ios_jrtt;
+            Assert.Equal("chinese", Convert("english"));
+            GameApplication.Instance.channel = YHApplication.Channel.other;
+            Application.systemLanguage = SystemLanguage.ChineseTraditional;
+            Assert.Equal("chinesetraditional", Convert("chinese"));
+            PlayerLoop.Reset();
+            Environment.SetEnvironmentVariable("YH_CHANNEL", "android_jrtt");
+            Assert.DoesNotContain("ManuallyInitializeAds", Logged(() => SceneManager.LoadScene("Start")));
+            Assert.True(GameManager.needRealNameVerified);
+            Assert.NotNull(UnityEngine.Object.FindObjectOfType<RealNameDialog>());
+        }
+        finally { GameApplication.StartupScene = "GameScene"; Application.systemLanguage = system; }
+    }
+
+    [Fact]
+    public void LosingFocusQueuesTheThreeNotificationsAndRegainingClearsThem()
+    {
+        SceneManager.LoadScene("Start");
+        var pending = GameApplication.Instance.pendingNotifications;
+        PlayerLoop.Broadcast("OnApplicationFocus", false);
+        PlayerLoop.Broadcast("OnApplicationFocus", false);
+        Assert.Equal(new[] { GameManager.GetText("@5001"), GameManager.GetText("@5002"), GameManager.GetText("@5003") }, pending);
+        PlayerLoop.Broadcast("OnApplicationFocus", true);
+        Assert.Empty(pending);
+    }
+
+    [Fact]
+    public void GameSceneAwakeResetsTimeCurvatureMusicAndShadows()
+    {
+        Time.timeScale = 0.2f;
+        SampleSound2D.PlayBackground("1012");
+        SceneManager.LoadScene("GameScene");
+        Assert.Equal((1f, -14f, "2001", 0.5f), (Time.timeScale, Shader.GetGlobalFloat("_Global_WorldCurved_Y"), SampleSound2D.backgroundKey, Shader.GetGlobalFloat("_ShadowStrength")));
+    }
+
+    [Fact]
+    public void GotoScenePassesThroughTheBlankLoadingScene()
+    {
+        SceneManager.LoadScene("Start");
+        LoadingScene.GotoScene("GameScene", "LoadingScene");
+        Assert.Equal("LoadingScene", Scene);
+        Assert.Contains("release resources", Logged(() => Run(0.1f)));
+        Assert.Equal("GameScene", Scene);
+    }
+
+    [Fact]
+    public void SoundHooksReadTheSoundTemplateRow()
+    {
+        SceneManager.LoadScene("Start");
+        SampleSound2D.OnKey2Audio("2001", out var clip, out var loop, out var delay, out var volume);
+        SampleSound2D.OnKey2AudioNoParam("1012", out var effect);
+        Assert.Equal(("Sounds/bgm_game", true, 0f, 0.6f, "Sounds/button"), (clip, loop, delay, volume, effect));
+    }
+}
