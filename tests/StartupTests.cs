@@ -1,6 +1,11 @@
 using System;
 using System.IO;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
 using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
@@ -55,6 +60,37 @@ public class StartupTests : World
             Assert.NotNull(UnityEngine.Object.FindObjectOfType<RealNameDialog>());
         }
         finally { GameApplication.StartupScene = "GameScene"; Application.systemLanguage = system; }
+    }
+
+    // The address test reaches this machine through HttpClient's proxy setting: answered, then refused.
+    [Fact]
+    public void JrttAddressTestChoosesAdsByTheRequestOutcome()
+    {
+        var server = new TcpListener(IPAddress.Loopback, 0); server.Start();
+        HttpClient.DefaultProxy = new WebProxy("http://127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port);
+        Task.Run(() =>
+        {
+            using var c = server.AcceptTcpClient(); var s = c.GetStream(); s.Read(new byte[4096]);
+            s.Write("HTTP/1.1 200 OK\r\nContent-Length: 2\r\nConnection: close\r\n\r\n{}"u8);
+        });
+        GameApplication.StartupScene = "";
+        Environment.SetEnvironmentVariable("YH_CHANNEL", "ios_jrtt");
+        var log = new StringWriter();
+        string Start()
+        {
+            var o = Console.Out; log.GetStringBuilder().Clear(); Console.SetOut(log);
+            try { SceneManager.LoadScene("Start"); for (int i = 0; i < 500 && !log.ToString().Contains("ManuallyInitializeAds"); i++) { Thread.Sleep(10); Run(0); } }
+            finally { Console.SetOut(o); }
+            return log.ToString();
+        }
+        try
+        {
+            Assert.Contains("YH_LIGHTGAME_ADS", Start());
+            Assert.True(GameManager.needRealNameVerified);
+            PlayerLoop.Reset(); server.Stop();
+            Assert.Contains("YH_APPLOVING_ADS", Start());
+        }
+        finally { GameApplication.StartupScene = "GameScene"; }
     }
 
     [Fact]

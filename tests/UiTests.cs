@@ -56,8 +56,7 @@ public class UiTests : World
     public void CanvasRectCoversTheMinimumSize()
     {
         SceneManager.LoadScene("GameScene");
-        var cam = Camera.main; cam.orthographic = true; cam.orthographicSize = 5; // the scene's camera is perspective (bugs.md)
-        var size = GameObject.Find("Canvas").AddComponent<CanvasScalerAdjust>().GetComponent<RectTransform>().sizeDelta;
+        var size = GameObject.Find("Canvas").GetComponent<RectTransform>().sizeDelta;
         Assert.True(size.x >= 768 && size.y >= 1280 && (size.x == 768 || size.y == 1280), size.ToString());
     }
 
