@@ -62,6 +62,22 @@ public class StartupTests : World
         finally { GameApplication.StartupScene = "GameScene"; Application.systemLanguage = system; }
     }
 
+    [Fact]
+    public void StringsFollowTheSystemLanguageAndTheChannel()
+    {
+        var system = Application.systemLanguage;
+        SceneManager.LoadScene("Start");
+        string Max(SystemLanguage language, YHApplication.Channel channel)
+        {
+            (Application.systemLanguage, GameApplication.Instance.channel) = (language, channel);
+            typeof(ConfigManager).GetField("sInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            ConfigManager.Initialize();
+            return GameManager.GetText("@2013");
+        }
+        try { Assert.Equal(new[] { "满级", "Max", "Max" }, new[] { Max(SystemLanguage.ChineseSimplified, 0), Max(SystemLanguage.ChineseSimplified, YHApplication.Channel.ios_appstore), Max(SystemLanguage.English, 0) }); }
+        finally { Application.systemLanguage = system; Max(system, 0); }
+    }
+
     // The address test reaches this machine through HttpClient's proxy setting: answered, then refused.
     [Fact]
     public void JrttAddressTestChoosesAdsByTheRequestOutcome()
