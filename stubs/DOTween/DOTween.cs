@@ -5,7 +5,7 @@ using UnityEngine;
 
 namespace DG.Tweening
 {
-    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, InQuad, OutQuad, InOutQuad, InBack, OutBack, InOutBack, InBounce, OutBounce, InOutBounce }
+    public enum Ease { Unset, Linear, InSine, OutSine, InOutSine, OutQuad, InBack, OutBack, OutBounce }
     public enum LoopType { Restart, Yoyo, Incremental }
     public delegate void TweenCallback();
 
@@ -100,7 +100,6 @@ namespace DG.Tweening
                 case Ease.InSine: return 1f - MathF.Cos(t * MathF.PI / 2f);
                 case Ease.OutSine: return MathF.Sin(t * MathF.PI / 2f);
                 case Ease.InOutSine: return -(MathF.Cos(MathF.PI * t) - 1f) / 2f;
-                case Ease.InQuad: return t * t;
                 case Ease.OutQuad: return 1f - (1f - t) * (1f - t);
                 case Ease.InBack: return c3 * t * t * t - c1 * t * t;
                 case Ease.OutBack: return 1f + c3 * MathF.Pow(t - 1f, 3f) + c1 * MathF.Pow(t - 1f, 2f);
@@ -159,6 +158,5 @@ namespace DG.Tweening
             return n;
         }
 
-        public static void KillAll() { foreach (Tween t in sTweens) t.killed = true; sTweens.Clear(); }
     }
 }
