@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>Computer riders keyed by the first field.</summary>
 public class AITemplate
@@ -100,13 +101,13 @@ public class AITemplate
 			}
 			int.TryParse(fields[7], out aiTemplate.attackPossibility);
 			int.TryParse(fields[8], out aiTemplate.hurtToBeatBack);
-			float.TryParse(fields[9], out aiTemplate.radarCastDistance);
-			float.TryParse(fields[10], out aiTemplate.pursuitDistance);
-			float.TryParse(fields[11], out aiTemplate.pursuitWidth);
-			float.TryParse(fields[12], out aiTemplate.speedScale);
-			float.TryParse(fields[13], out aiTemplate.idlingScale);
-			float.TryParse(fields[14], out aiTemplate.sprintScale);
-			float.TryParse(fields[15], out aiTemplate.waitingDistance);
+			float.TryParse(fields[9], NumberStyles.Float, CultureInfo.InvariantCulture, out aiTemplate.radarCastDistance);
+			float.TryParse(fields[10], NumberStyles.Float, CultureInfo.InvariantCulture, out aiTemplate.pursuitDistance);
+			float.TryParse(fields[11], NumberStyles.Float, CultureInfo.InvariantCulture, out aiTemplate.pursuitWidth);
+			float.TryParse(fields[12], NumberStyles.Float, CultureInfo.InvariantCulture, out aiTemplate.speedScale);
+			float.TryParse(fields[13], NumberStyles.Float, CultureInfo.InvariantCulture, out aiTemplate.idlingScale);
+			float.TryParse(fields[14], NumberStyles.Float, CultureInfo.InvariantCulture, out aiTemplate.sprintScale);
+			float.TryParse(fields[15], NumberStyles.Float, CultureInfo.InvariantCulture, out aiTemplate.waitingDistance);
 			msData.Add(aiTemplate.key, aiTemplate);
 		}
 	}

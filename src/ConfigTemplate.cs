@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>Global settings (one row) keyed by the first field.</summary>
 public class ConfigTemplate
@@ -52,7 +53,7 @@ public class ConfigTemplate
 			}, StringSplitOptions.None);
 			ConfigTemplate configTemplate = new ConfigTemplate();
 			configTemplate.key = fields[0];
-			float.TryParse(fields[1], out configTemplate.Pursuit_Range);
+			float.TryParse(fields[1], NumberStyles.Float, CultureInfo.InvariantCulture, out configTemplate.Pursuit_Range);
 			string[] shopMotorcycles = fields[2].Split(',');
 			int shopMotorcycleIndex = 0;
 			for (int count = shopMotorcycles.Length; shopMotorcycleIndex < count; ++shopMotorcycleIndex)
@@ -74,8 +75,8 @@ public class ConfigTemplate
 				if (trialWeapons[trialWeaponIndex] != string.Empty)
 					configTemplate.TrialWeaponList.Add(WeaponTemplate.Tem(trialWeapons[trialWeaponIndex]));
 			}
-			float.TryParse(fields[5], out configTemplate.Motor_attribute_max);
-			float.TryParse(fields[6], out configTemplate.Weapon_attribute_max);
+			float.TryParse(fields[5], NumberStyles.Float, CultureInfo.InvariantCulture, out configTemplate.Motor_attribute_max);
+			float.TryParse(fields[6], NumberStyles.Float, CultureInfo.InvariantCulture, out configTemplate.Weapon_attribute_max);
 			int.TryParse(fields[7], out configTemplate.Treasure_Gem);
 			msData.Add(configTemplate.key, configTemplate);
 		}

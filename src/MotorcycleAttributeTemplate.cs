@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>Motorcycle attributes per level keyed by the first field.</summary>
 public class MotorcycleAttributeTemplate
@@ -51,11 +52,11 @@ public class MotorcycleAttributeTemplate
 			MotorcycleAttributeTemplate motorcycleAttributeTemplate = new MotorcycleAttributeTemplate();
 			motorcycleAttributeTemplate.key = fields[0];
 			int.TryParse(fields[1], out motorcycleAttributeTemplate.upgradeCoinCost);
-			float.TryParse(fields[2], out motorcycleAttributeTemplate.refValue);
-			float.TryParse(fields[3], out motorcycleAttributeTemplate.hp);
-			float.TryParse(fields[4], out motorcycleAttributeTemplate.mcf_max_rpm);
-			float.TryParse(fields[5], out motorcycleAttributeTemplate.mcf_max_brakeTorque);
-			float.TryParse(fields[6], out motorcycleAttributeTemplate.mcf_horizontal_sensitivity);
+			float.TryParse(fields[2], NumberStyles.Float, CultureInfo.InvariantCulture, out motorcycleAttributeTemplate.refValue);
+			float.TryParse(fields[3], NumberStyles.Float, CultureInfo.InvariantCulture, out motorcycleAttributeTemplate.hp);
+			float.TryParse(fields[4], NumberStyles.Float, CultureInfo.InvariantCulture, out motorcycleAttributeTemplate.mcf_max_rpm);
+			float.TryParse(fields[5], NumberStyles.Float, CultureInfo.InvariantCulture, out motorcycleAttributeTemplate.mcf_max_brakeTorque);
+			float.TryParse(fields[6], NumberStyles.Float, CultureInfo.InvariantCulture, out motorcycleAttributeTemplate.mcf_horizontal_sensitivity);
 			msData.Add(motorcycleAttributeTemplate.key, motorcycleAttributeTemplate);
 		}
 	}

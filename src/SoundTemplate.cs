@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>Sound keys and their clips keyed by the first field.</summary>
 public class SoundTemplate
@@ -48,8 +49,8 @@ public class SoundTemplate
 			soundTemplate.key = fields[0];
 			soundTemplate.ClipPath = fields[1];
 			bool.TryParse(fields[2], out soundTemplate.IsLoop);
-			float.TryParse(fields[3], out soundTemplate.Delay);
-			float.TryParse(fields[4], out soundTemplate.volume);
+			float.TryParse(fields[3], NumberStyles.Float, CultureInfo.InvariantCulture, out soundTemplate.Delay);
+			float.TryParse(fields[4], NumberStyles.Float, CultureInfo.InvariantCulture, out soundTemplate.volume);
 			msData.Add(soundTemplate.key, soundTemplate);
 		}
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>Weapon attributes per level keyed by the first field.</summary>
 public class WeaponAttributeTemplate
@@ -50,12 +51,12 @@ public class WeaponAttributeTemplate
 			}, StringSplitOptions.None);
 			WeaponAttributeTemplate weaponAttributeTemplate = new WeaponAttributeTemplate();
 			weaponAttributeTemplate.key = fields[0];
-			float.TryParse(fields[1], out weaponAttributeTemplate.attackDistance);
-			float.TryParse(fields[2], out weaponAttributeTemplate.modelScale);
-			float.TryParse(fields[3], out weaponAttributeTemplate.attackInterval);
+			float.TryParse(fields[1], NumberStyles.Float, CultureInfo.InvariantCulture, out weaponAttributeTemplate.attackDistance);
+			float.TryParse(fields[2], NumberStyles.Float, CultureInfo.InvariantCulture, out weaponAttributeTemplate.modelScale);
+			float.TryParse(fields[3], NumberStyles.Float, CultureInfo.InvariantCulture, out weaponAttributeTemplate.attackInterval);
 			int.TryParse(fields[4], out weaponAttributeTemplate.attackTimes);
 			int.TryParse(fields[5], out weaponAttributeTemplate.upgradeCoinCost);
-			float.TryParse(fields[6], out weaponAttributeTemplate.refValue);
+			float.TryParse(fields[6], NumberStyles.Float, CultureInfo.InvariantCulture, out weaponAttributeTemplate.refValue);
 			msData.Add(weaponAttributeTemplate.key, weaponAttributeTemplate);
 		}
 	}

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>Rider attack motions keyed by the first field.</summary>
 public class WeaponMotionTemplate
@@ -43,7 +44,7 @@ public class WeaponMotionTemplate
 			WeaponMotionTemplate weaponMotionTemplate = new WeaponMotionTemplate();
 			weaponMotionTemplate.key = fields[0];
 			bool.TryParse(fields[1], out weaponMotionTemplate.mirror);
-			float.TryParse(fields[2], out weaponMotionTemplate.attackTriggerDelay);
+			float.TryParse(fields[2], NumberStyles.Float, CultureInfo.InvariantCulture, out weaponMotionTemplate.attackTriggerDelay);
 			msData.Add(weaponMotionTemplate.key, weaponMotionTemplate);
 		}
 	}

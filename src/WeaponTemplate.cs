@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 
 /// <summary>
 /// Weapon rows parsed lazily from the packed text in sCSV into a static table keyed by the first
@@ -146,7 +147,7 @@ public class WeaponTemplate
 				weaponTemplate.type = WeaponType.None;
 			}
 			bool.TryParse(fields[12], out weaponTemplate.attackMultipleTargets);
-			float.TryParse(fields[13], out weaponTemplate.attackBufferTime);
+			float.TryParse(fields[13], NumberStyles.Float, CultureInfo.InvariantCulture, out weaponTemplate.attackBufferTime);
 			weaponTemplate.attackEffect = fields[14];
 			weaponTemplate.hitEffect = fields[15];
 			bool.TryParse(fields[16], out weaponTemplate.hitEffectToHead);

@@ -20,12 +20,12 @@ public class ShopTests : World
         var (m1, m2) = (shop.motorcycles[0], shop.motorcycles[1]);
         Assert.Equal((true, false), (m1.getted, m2.getted));
         m2.Get("gem");
-        Assert.Equal((true, 1), (m2.getted, PlayerPrefs.GetInt("motorM2")));
+        Assert.Equal((true, 1, 300), (m2.getted, PlayerPrefs.GetInt("motorM2"), m2.upgradeCoinCost));
         m2.Upgrade("shop");
         Assert.Equal((2, 2, m2.template.attributeList[1]), (m2.level, PlayerPrefs.GetInt("motorM2level"), m2.attribute));
         Assert.Equal(m2.template.name.text + "<size=32> (" + GameManager.GetText("@2014", 2) + ")</size>", m2.name);
         m2.Upgrade("shop");
-        Assert.Equal(m2.template.name.text + "<size=32> (" + GameManager.GetText("@2013") + ")</size>", m2.name);
+        Assert.Equal((m2.template.name.text + "<size=32> (" + GameManager.GetText("@2013") + ")</size>", 0), (m2.name, m2.upgradeCoinCost));
         m1.WatchAds();
         Assert.Equal((1, 0), (m2.watchAdsTimes, shop.weapons[1].watchAdsTimes));
         Assert.Equal(string.Empty, m1.iapPrice);

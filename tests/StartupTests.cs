@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Net;
 using System.Net.Http;
@@ -74,8 +75,23 @@ public class StartupTests : World
             ConfigManager.Initialize();
             return GameManager.GetText("@2013");
         }
-        try { Assert.Equal(new[] { "满级", "Max", "Max" }, new[] { Max(SystemLanguage.ChineseSimplified, 0), Max(SystemLanguage.ChineseSimplified, YHApplication.Channel.ios_appstore), Max(SystemLanguage.English, 0) }); }
+        try { Assert.Equal(new[] { "满级", "滿級", "Max", "Max" }, new[] { Max(SystemLanguage.ChineseSimplified, 0), Max(SystemLanguage.ChineseTraditional, 0), Max(SystemLanguage.ChineseSimplified, YHApplication.Channel.ios_appstore), Max(SystemLanguage.English, 0) }); }
         finally { Application.systemLanguage = system; Max(system, 0); }
+    }
+
+    [Fact]
+    public void TablesReadDecimalsAlikeUnderAGermanSystem()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            typeof(ConfigManager).GetField("sInitialized", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, false);
+            ConfigManager.Initialize();
+            Assert.Equal((0.8f, 0.6f, 0.5f, 1.8f, 3.2f, 0.2f, 0.9f), (GameManager.config.Pursuit_Range, SoundTemplate.Tem("2001").volume, WeaponTemplate.Tem("W2").attackBufferTime,
+                WeaponAttributeTemplate.Tem("WA2_2").attackInterval, MotorcycleAttributeTemplate.Tem("MA1_3").mcf_horizontal_sensitivity, WeaponMotionTemplate.Tem("shoot01").attackTriggerDelay, AITemplate.Tem("A1").speedScale));
+        }
+        finally { CultureInfo.CurrentCulture = culture; }
     }
 
     // The address test reaches this machine through HttpClient's proxy setting: answered, then refused.
