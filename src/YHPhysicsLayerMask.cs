@@ -6,5 +6,5 @@ public enum YHPhysicsLayerMask
     Obstacle = 11,
     Boundary = 12,
     AccelerationRibbon = 13,
-    Opponent = 14
+    Opponent = Walker
 }

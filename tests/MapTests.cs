@@ -52,6 +52,18 @@ public class MapTests : World
     }
 
     [Fact]
+    public void AiSwervesRoundAWalkerInItsLane()
+    {
+        var ai = Ai(Bike(0, -30), 0, 0); ai.Play();
+        var map = GameWorldMap.Create(LevelTemplate.Tem("L1")); map.Play();
+        map.elements[0].transform.position = new Vector3(0, 0, 20); map.elements[0].enabled = false;
+        MapElementWalker.onBeStriked = (s, c) => Assert.Fail("rode into the walker");
+        try { Run(2.5f); }
+        finally { MapElementWalker.onBeStriked = null; }
+        Assert.True(ai.transform.position.z > 21 && Mathf.Abs(ai.transform.position.x) > 1);
+    }
+
+    [Fact]
     public void AiRpmFollowsTheHostByPosition()
     {
         var ai = Ai(Bike(0), 0, 0); ai.Play();
@@ -71,16 +83,18 @@ public class MapTests : World
         var anim = w.GetComponent<Animator>();
         Run(0.3f); Assert.False(anim.GetBool("walking"));
         Run(2.5f); Assert.True(anim.GetBool("walking"));
-        Barrier(w.transform.position.x + 1.5f, 90); Run(4);
-        Assert.True(anim.GetBool("walking")); Assert.Equal(1, w.transform.forward.z, 3); // turned a quarter left, walks on
+        var x = w.transform.position.x; Barrier(x + 4, 90); Run(6);
+        Assert.True(anim.GetBool("walking")); Assert.Equal(1, w.transform.forward.z, 3); // walked up to it, turned a quarter left, walks on
+        Assert.True(w.transform.position.x > x + 1.5f && w.transform.position.z > 90.5f);
         MapElementWalker struck = null; MapElementWalker.onBeStriked = (s, c) => struck = s;
         var v = (MapElementWalker)map.elements[1]; var p = v.transform.position;
         Hitter(p + new Vector3(-0.6f, 0, 1.8f), new Vector3(0.2f, 1.8f, 4), new Vector3(3, 0, 0)); Run(0.3f);
         Assert.Null(struck);
-        Hitter(p + new Vector3(-2, 0, 0), new Vector3(1, 1.8f, 1), new Vector3(10, 0, 0)); Run(0.3f);
+        Bike(p.x, p.z - 2).mainRigidbody.velocity = new Vector3(0, 0, 13); Run(0.3f);
         MapElementWalker.onBeStriked = null;
         Assert.Same(v, struck); Assert.False(v.GetComponent<Collider>().enabled);
         Assert.True(YHUtils.FindGameObjectByName(v.gameObject, "Bip001").activeSelf);
+        Assert.True(YHUtils.FindGameObjectByNameInAllChildren(v.gameObject, "Bip001 Pelvis").GetComponent<Rigidbody>().velocity.z > 1); // thrown by the bike's mass
     }
 
     [Fact]

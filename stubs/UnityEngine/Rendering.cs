@@ -92,6 +92,7 @@ public struct AnimatorStateInfo
 public class Animator : Behaviour
 {
     internal string entry = "idle";
+    internal float rootMotionSpeed;
     string mState;
     float mSince, mFadeEnd = float.NegativeInfinity;
     readonly Dictionary<int, object> values = new();
@@ -129,6 +130,7 @@ public class Animator : Behaviour
     internal void Tick()
     {
         if (mState != null && Time.time - mSince >= 1) mState = null;
+        if (applyRootMotion) transform.position += transform.forward * (rootMotionSpeed * Time.deltaTime);
         foreach (var c in gameObject.comps.ToArray()) if (c is MonoBehaviour b && b.isActiveAndEnabled) b.Msg("OnAnimatorIK", 0);
     }
 }
