@@ -30,7 +30,8 @@ public class ShopManager
         }
         // Set through the field, not the setter, so loading the selection does not write prefs
         // back.
-        mSelectedMotorcycle = motorcycles[UnityEngine.PlayerPrefs.GetInt("selected_motorcycle_index", 0)];
+        int motorIndex = UnityEngine.PlayerPrefs.GetInt("selected_motorcycle_index", 0);
+        mSelectedMotorcycle = motorIndex >= 0 && motorIndex < motorcycles.Count ? motorcycles[motorIndex] : null;
         if (mSelectedMotorcycle == null || !mSelectedMotorcycle.getted)//防止记录被篡改
         {
             // Goes through the setter, so the saved index is also reset to 0.
@@ -47,7 +48,8 @@ public class ShopManager
             weapons.Add(info);
             weaponDic.Add(info.template.key, info);
         }
-        mSelectedWeapon = weapons[UnityEngine.PlayerPrefs.GetInt("selected_weapon_index", 0)];
+        int weaponIndex = UnityEngine.PlayerPrefs.GetInt("selected_weapon_index", 0);
+        mSelectedWeapon = weaponIndex >= 0 && weaponIndex < weapons.Count ? weapons[weaponIndex] : null;
         if (mSelectedWeapon == null || !mSelectedWeapon.getted)//防止记录被篡改
         {
             selectedWeapon = weapons[0];

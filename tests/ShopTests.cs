@@ -71,6 +71,16 @@ public class ShopTests : World
     }
 
     [Fact]
+    public void ShopFallsBackToFirstItemsWhenSavedIndexIsPastTheList()
+    {
+        PlayerPrefs.SetInt("selected_motorcycle_index", 9);
+        PlayerPrefs.SetInt("selected_weapon_index", 9);
+        var shop = Boot(0);
+        Assert.Equal((shop.motorcycles[0], shop.weapons[0]), (shop.selectedMotorcycle, shop.selectedWeapon));
+        Assert.Equal((0, 0), (PlayerPrefs.GetInt("selected_motorcycle_index"), PlayerPrefs.GetInt("selected_weapon_index")));
+    }
+
+    [Fact]
     public void PurchasableNeedsUnownedUnlockedPricedAffordable()
     {
         var shop = Boot(1, 500);
