@@ -287,7 +287,7 @@ public class MotorcycleAI : Motorcycle
 			// Steering strength grows with the time spent turning (full after 0.5 s) and with how
 			// close the obstacle is, with a floor of 0.3 of the cast distance so a distant hit
 			// still steers. It is then scaled by 5 into a target-x offset.
-			var v = Mathf.Clamp01(state.TickTime * 2) * Mathf.Max(0.3f,mBoxCastDistance - forwardDis) / mBoxCastDistance;
+			var v = Mathf.Clamp01(state.TickTime * 2) * Mathf.Max(0.3f,(mBoxCastDistance - forwardDis) / mBoxCastDistance);
             if (mIsTurnLeft)
             {
 				// A side gap under 1 aborts the turn rather than forcing the bike into a blocker.
