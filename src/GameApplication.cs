@@ -76,7 +76,7 @@ public class GameApplication : YHApplicationImp
         }
         else if(channel == YHApplication.Channel.android_jrtt)
         {
-            LauchRealNameSystem();
+            LaunchRealNameSystem();
         }
 
         // An empty StartupScene skips both the splash and the scene load.
@@ -90,7 +90,7 @@ public class GameApplication : YHApplicationImp
         }
     }
 
-    private void LauchRealNameSystem()
+    private void LaunchRealNameSystem()
     {
         onAntiAddictionNotified += (model) =>
         {
@@ -130,7 +130,7 @@ public class GameApplication : YHApplicationImp
         else
         {
             ManuallyInitializeAds(YHApplication.AdsType.YH_LIGHTGAME_ADS);
-            LauchRealNameSystem();
+            LaunchRealNameSystem();
         }
     }
 

@@ -55,8 +55,8 @@ public class GameScene : SceneBase
         mHost.onDead += (bike) =>
         {
             mOver = true;
-            ThemeManager.Instance.currentLevelfailedTimes += 1;
-            Debug.Log("GameScene: host dead, failed times " + ThemeManager.Instance.currentLevelfailedTimes + ", restart");
+            ThemeManager.Instance.currentLevelFailedTimes += 1;
+            Debug.Log("GameScene: host dead, failed times " + ThemeManager.Instance.currentLevelFailedTimes + ", restart");
             StartCoroutine(Delay(2f, Next));
         };
 

@@ -150,7 +150,7 @@ public class Motorcycle : MonoBehaviour
         if (HP <= 0)
         {
             mainFSM.NextState = "dead";
-            player.ExcuteDeath(mainRigidbody.velocity);
+            player.ExecuteDeath(mainRigidbody.velocity);
             if (onDead != null) onDead(this);
         }
     }

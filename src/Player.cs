@@ -102,7 +102,7 @@ public class Player : MonoBehaviour
         get { return mAnimator; }
     }
 	//------------------------------------------------------------
-	public Transform rockectMountPoint
+	public Transform rocketMountPoint
     {
         // Searched again on every read; callers in a loop should cache it.
         get { return YHUtils.FindGameObjectByNameInAllChildren(gameObject, "weaponRocket").transform; }
@@ -117,7 +117,7 @@ public class Player : MonoBehaviour
 	//------------------------------------------------------------
 	public WeaponAttributeTemplate weaponAttribute { get; private set; }
     //------------------------------------------------------------
-    public bool weaponVisiable
+    public bool weaponVisible
     {
         get { return mWeaponObject ? mWeaponObject.activeSelf : false; }
         set { if (mWeaponObject) mWeaponObject.SetActive(value); }
@@ -321,7 +321,7 @@ public class Player : MonoBehaviour
         }
     }
     //------------------------------------------------------------
-    public void ExcuteDeath(Vector3 velocity)
+    public void ExecuteDeath(Vector3 velocity)
     {
         var visualCarr = GetComponentsInChildren<Rigidbody>();
         foreach (var item in visualCarr)
@@ -415,10 +415,10 @@ public class Player : MonoBehaviour
         {
 		case WeaponType.gun: 
             mAnimator.SetBool(mShootingID, true);
-            StartCoroutine(ExcuteGunAttack());
+            StartCoroutine(ExecuteGunAttack());
             break;
 		case WeaponType.stick:
-            StartCoroutine(ExcuteStickAttack());
+            StartCoroutine(ExecuteStickAttack());
             break;
 		}
     }
@@ -443,7 +443,7 @@ public class Player : MonoBehaviour
         return mirror;
     }
     //------------------------------------------------------------
-    private System.Collections.IEnumerator ExcuteStickAttack()
+    private System.Collections.IEnumerator ExecuteStickAttack()
     {
         ResetAttackDirection();
 
@@ -461,7 +461,7 @@ public class Player : MonoBehaviour
         InterruptAttack(false);
     }
     //------------------------------------------------------------
-    private System.Collections.IEnumerator ExcuteGunAttack()
+    private System.Collections.IEnumerator ExecuteGunAttack()
     {
         // Each repeated shot calls this again, so the gun follows a target that switches sides.
         bool mirror = ResetAttackDirection();
@@ -498,7 +498,7 @@ public class Player : MonoBehaviour
                 onGunAttack(mAttackTimes, weaponAttribute.attackTimes);
             // Each shot starts a fresh coroutine; the burst ends after weaponAttribute.attackTimes
             // shots or when the target is gone or dead.
-            StartCoroutine(ExcuteGunAttack());
+            StartCoroutine(ExecuteGunAttack());
         }
         else
         {

@@ -24,7 +24,7 @@ public class Rocket:MonoBehaviour
 
     public Rocket AppendToPlayer(Player player)
     {
-        this.transform.parent = player.rockectMountPoint;
+        this.transform.parent = player.rocketMountPoint;
         // Ends the idle spin and bob before easing into the mount point, else both tweens would
         // fight over the transform.
         this.transform.DOKill();

@@ -45,7 +45,7 @@ public class ThemeManager {
 
     public static ThemeManager Instance { get { return sInstance ?? new ThemeManager(); } }
 
-    public int currentLevelfailedTimes {
+    public int currentLevelFailedTimes {
         // Keyed by playTimes, so each new play count starts with a failure counter of 0.
         get { return PlayerPrefs.GetInt(string.Format("failedTimes_{0}", playTimes), 0); }
         set {

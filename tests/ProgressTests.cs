@@ -16,10 +16,10 @@ public class ProgressTests : World
         var tm = ThemeManager.Instance;
         var native = GameApplication.Instance.nativeValues;
         Assert.Equal(("T1", "L2", 1, "2"), (tm.currentTheme.template.key, tm.currentLevel.key, tm.currentLevelIndexInTheme, native["play_lev"]));
-        tm.currentLevelfailedTimes += 2;
+        tm.currentLevelFailedTimes += 2;
         tm.CompleteGame();
         Assert.Equal(("T2", "L3", 0, "3", 2), (tm.currentTheme.template.key, tm.currentLevel.key, tm.currentLevelIndexInTheme, native["play_lev"], PlayerPrefs.GetInt("gamePlayTimes")));
-        Assert.Equal((0, 2), (tm.currentLevelfailedTimes, PlayerPrefs.GetInt("failedTimes_1")));
+        Assert.Equal((0, 2), (tm.currentLevelFailedTimes, PlayerPrefs.GetInt("failedTimes_1")));
         tm.currentTheme.SetupGlobalEnvironment();
         var fog = (Color32)RenderSettings.fogColor;
         Assert.Equal((230, 190, 140, "desert"), ((int)fog.r, (int)fog.g, (int)fog.b, RenderSettings.skybox.name));

@@ -40,7 +40,7 @@ public class RaceTests : World
         var host = Field<MotorcycleHost>(scene, "mHost"); host.HP = 1;
         typeof(Motorcycle).GetMethod("BeAttacked", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(host, new object[] { Field<System.Collections.Generic.List<MotorcycleAI>>(scene, "mAIs")[0], Vector3.zero, 0 });
         Run(2.5f);
-        Assert.Equal((1, 0), (ThemeManager.Instance.currentLevelfailedTimes, ThemeManager.Instance.playTimes));
+        Assert.Equal((1, 0), (ThemeManager.Instance.currentLevelFailedTimes, ThemeManager.Instance.playTimes));
         Assert.NotSame(scene, Object.FindObjectOfType<GameScene>());
     }
 }

@@ -52,7 +52,7 @@ public class RiderTests : World
         Assert.Equal(Animator.StringToHash("Base Layer.hurt"), p.mainAnimator.GetCurrentAnimatorStateInfo(0).fullPathHash);
         Assert.Equal(1, p.hatMountPoint.childCount);
         var bones = p.GetComponentsInChildren<Rigidbody>(); var v = new Vector3(0, 0, 5);
-        p.ExcuteDeath(v);
+        p.ExecuteDeath(v);
         Assert.Equal(4, bones.Count(b => !b.isKinematic && b.velocity == v));
     }
 
