@@ -13,10 +13,10 @@ public class CurvedMapController : MonoBehaviour
     /// </summary>
     public static void Append(GameObject node, string curvedMap, float mapLength)
     {
-        var curvedMap_ = Resources.Load<Texture2D>(curvedMap);
-        if (curvedMap_)
+        var curvedMapTex = Resources.Load<Texture2D>(curvedMap);
+        if (curvedMapTex)
         {
-            node.AddComponent<CurvedMapController>().Init(curvedMap_, mapLength);
+            node.AddComponent<CurvedMapController>().Init(curvedMapTex, mapLength);
         }
     }
 

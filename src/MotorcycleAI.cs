@@ -361,8 +361,8 @@ public class MotorcycleAI : Motorcycle
 
         // A rider more than 5 units behind the host is removed right away; others linger 5
         // seconds.
-        var flag = host.transform.position.z - mSelfTrans.position.z > 5;
-        Destroy(gameObject, flag ? 0 : 5);
+        var farBehind = host.transform.position.z - mSelfTrans.position.z > 5;
+        Destroy(gameObject, farBehind ? 0 : 5);
     }
     //------------------------------------------------------------
     public override void ShowEmoji(bool happy)

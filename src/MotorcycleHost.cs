@@ -42,32 +42,32 @@ public class MotorcycleHost : Motorcycle
     //------------------------------------------------------------
     void OnCollisionEnter(Collision collision)
     {
-        var AI = collision.gameObject.GetComponent<MotorcycleAI>();
-        if (AI)
+        var ai = collision.gameObject.GetComponent<MotorcycleAI>();
+        if (ai)
         {
             // Only impacts faster than 4 units/s (squared magnitude 16) count as a strike.
             if (collision.relativeVelocity.sqrMagnitude > 16)
             {
-                var tra = GameManager.PlayITOEffect("pengzhuang01", collision.transform, 2);
-                tra.position = collision.contacts[0].point;
-                tra.forward = -collision.contacts[0].normal;
+                var effect = GameManager.PlayITOEffect("pengzhuang01", collision.transform, 2);
+                effect.position = collision.contacts[0].point;
+                effect.forward = -collision.contacts[0].normal;
 
-                AI.mainFSM.NextState = "outControl";
-                var srVelocity = collision.relativeVelocity * 0.5f;
+                ai.mainFSM.NextState = "outControl";
+                var strikeVelocity = collision.relativeVelocity * 0.5f;
                 // Sideways push is capped at 12 so a glancing hit cannot throw the rider off the
                 // track.
-                srVelocity.x = Mathf.Clamp(srVelocity.x, -12, 12);
+                strikeVelocity.x = Mathf.Clamp(strikeVelocity.x, -12, 12);
 
                 // Half the relative velocity is taken from the struck rider. The host only gets
                 // the z part back, so its own lane is changed only through targetX, by at most
                 // 1.5.
-                AI.mainRigidbody.velocity -= srVelocity;
-                mainRigidbody.velocity += new Vector3(0,0, srVelocity.z);
+                ai.mainRigidbody.velocity -= strikeVelocity;
+                mainRigidbody.velocity += new Vector3(0,0, strikeVelocity.z);
 
-                targetX += Mathf.Clamp(srVelocity.x * 0.3f, -1.5f, 1.5f);
+                targetX += Mathf.Clamp(strikeVelocity.x * 0.3f, -1.5f, 1.5f);
 
                 if (onStrikeAI != null)
-                    onStrikeAI(srVelocity.sqrMagnitude);
+                    onStrikeAI(strikeVelocity.sqrMagnitude);
             }
         }
     }

@@ -323,8 +323,8 @@ public class Player : MonoBehaviour
     //------------------------------------------------------------
     public void ExecuteDeath(Vector3 velocity)
     {
-        var visualCarr = GetComponentsInChildren<Rigidbody>();
-        foreach (var item in visualCarr)
+        var rigidbodies = GetComponentsInChildren<Rigidbody>();
+        foreach (var item in rigidbodies)
         {
             // Ragdoll bones become physical and inherit the bike's velocity.
             item.isKinematic = false;

@@ -16,12 +16,12 @@ public class ShopManager
         // object instead of building another one.
         sInstance = this;
 
-        List<MotorcycleTemplate> temps = GameManager.config.Shop_MotorcycleList;
+        List<MotorcycleTemplate> motorcycleTemplates = GameManager.config.Shop_MotorcycleList;
         motorcycles = new List<ShopDataMotorcycle>();
         motorcycleDic = new Dictionary<string, ShopDataMotorcycle>();
-        for (int i = 0, count = temps.Count; i < count; i++)
+        for (int i = 0, count = motorcycleTemplates.Count; i < count; i++)
         {
-            ShopDataMotorcycle info = new ShopDataMotorcycle(temps[i], i);
+            ShopDataMotorcycle info = new ShopDataMotorcycle(motorcycleTemplates[i], i);
             // An ad watched on any one entry rescans every motorcycle, so several can be granted
             // at once.
             info.onWatchAds += this.OnWatchMotorAds;
@@ -38,12 +38,12 @@ public class ShopManager
             selectedMotorcycle = motorcycles[0];
         }
 
-        List<WeaponTemplate> tems = GameManager.config.Shop_WeaponList;
+        List<WeaponTemplate> weaponTemplates = GameManager.config.Shop_WeaponList;
         weapons = new List<ShopDataWeapon>();
         weaponDic = new Dictionary<string, ShopDataWeapon>();
-        for (int i = 0, count = tems.Count; i < count; i++)
+        for (int i = 0, count = weaponTemplates.Count; i < count; i++)
         {
-            ShopDataWeapon info = new ShopDataWeapon(tems[i], i);
+            ShopDataWeapon info = new ShopDataWeapon(weaponTemplates[i], i);
             info.onWatchAds += this.OnWatchWeaponAds;
             weapons.Add(info);
             weaponDic.Add(info.template.key, info);
