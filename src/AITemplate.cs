@@ -122,7 +122,7 @@ public class AITemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		AITemplate aiTemplate;
-		if (msData.TryGetValue(key.ToString(), out aiTemplate))
+		if (msData.TryGetValue(key, out aiTemplate))
 			return aiTemplate;
 		else
 			return null;

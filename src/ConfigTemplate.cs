@@ -92,7 +92,7 @@ public class ConfigTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		ConfigTemplate configTemplate;
-		if (msData.TryGetValue(key.ToString(), out configTemplate))
+		if (msData.TryGetValue(key, out configTemplate))
 			return configTemplate;
 		else
 			return null;

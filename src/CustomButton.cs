@@ -61,7 +61,7 @@ public class CustomButton : MonoBehaviour, IPointerDownHandler, IPointerUpHandle
     void OnDisable()
     {
         mCanvasGroup.DOKill(false);
-        mCanvasGroup.alpha = 1.0f * 0.6f;
+        mCanvasGroup.alpha = 0.6f;
 
         mTouched = false;
     }

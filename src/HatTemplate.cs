@@ -55,7 +55,7 @@ public class HatTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		HatTemplate hatTemplate;
-		if (msData.TryGetValue(key.ToString(), out hatTemplate))
+		if (msData.TryGetValue(key, out hatTemplate))
 			return hatTemplate;
 		else
 			return null;

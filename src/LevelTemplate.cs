@@ -67,7 +67,7 @@ public class LevelTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		LevelTemplate levelTemplate;
-		if (msData.TryGetValue(key.ToString(), out levelTemplate))
+		if (msData.TryGetValue(key, out levelTemplate))
 			return levelTemplate;
 		else
 			return null;

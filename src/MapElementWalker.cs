@@ -91,7 +91,7 @@ public class MapElementWalker:MapElement
     {
         base.Serialize(jsonData);
         // "ry" must be an integer; ToJson rounds the angle to match.
-        transform.localEulerAngles = new Vector3(0f, (System.Int32)jsonData["ry"], 0f);
+        transform.localEulerAngles = new Vector3(0f, (int)jsonData["ry"], 0f);
 
         mWarning = YHUtils.Instantiate("Entities/Information/warning", transform).transform;
 
@@ -190,7 +190,7 @@ public class MapElementWalker:MapElement
     
     private bool HasObstacleInView()
     {
-        return UnityEngine.Physics.BoxCast(mMainCollider.bounds.center, mBoxCastSize, mSelfTrans.forward, mSelfTrans.rotation, 1f);
+        return UnityEngine.Physics.BoxCast(mMainCollider.bounds.center, mBoxCastSize, mSelfTrans.forward, mSelfTrans.rotation, cBoxCastDistance);
     }
 
     private void OnEnterWalkState(LiteFSMState state)

@@ -55,7 +55,7 @@ public class MessageTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		MessageTemplate messageTemplate;
-		if (msData.TryGetValue(key.ToString(), out messageTemplate))
+		if (msData.TryGetValue(key, out messageTemplate))
 			return messageTemplate;
 		else
 			return null;

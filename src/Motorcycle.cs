@@ -38,11 +38,11 @@ public class Motorcycle : MonoBehaviour
     //------------------------------------------------------------
     public static T Create<T>(MotorcycleTemplate template, int level, GameWorldMap map) where T : Motorcycle
     {
-        Motorcycle motor = YHUtils.Instantiate(template.prefabPath).AddComponent<T>();
+        T motor = YHUtils.Instantiate(template.prefabPath).AddComponent<T>();
         motor.template = template;
         motor.attribute = template.attributeList[Mathf.Clamp(level - 1, 0, template.attributeList.Count - 1)];
         motor.Init(map);
-        return (T)motor;
+        return motor;
     }
     //------------------------------------------------------------
     public MotorcycleTemplate template { get; private set; }

@@ -70,7 +70,7 @@ public class MotorcycleAI : Motorcycle
         {
             // Distances are measured from the bike's own position to the hit point, so they can be
             // shorter than the cast distance.
-            RaycastHit hitInfo = new RaycastHit();
+            RaycastHit hitInfo;
             if (BoxCast(Vector3.forward, out hitInfo, mBoxCastForwardLayerMask))
                 return hitInfo.point.z - mSelfTrans.position.z;
             // A large sentinel stands for "nothing hit", so every "< threshold" test reads as
@@ -83,7 +83,7 @@ public class MotorcycleAI : Motorcycle
     {
         get
         {
-            RaycastHit hitInfo = new RaycastHit();
+            RaycastHit hitInfo;
             if (BoxCast(Vector3.left, out hitInfo, mBoxCastHorizontalLayerMask))
                 return mSelfTrans.position.x - hitInfo.point.x;
             return 99999;
@@ -94,7 +94,7 @@ public class MotorcycleAI : Motorcycle
     {
         get
         {
-            RaycastHit hitInfo = new RaycastHit();
+            RaycastHit hitInfo;
             if (BoxCast(Vector3.right, out hitInfo, mBoxCastHorizontalLayerMask))
                 return hitInfo.point.x - mSelfTrans.position.x;
             return 99999;
@@ -202,7 +202,7 @@ public class MotorcycleAI : Motorcycle
             mRankMeshRender.enabled = true;
             // Rank picks a cell in the rank texture: two columns 0.36 apart, rows stepping down by
             // 0.125. Rank 3 gives offset (0.36, -0.125).
-            mRankMaterial.mainTextureOffset = new Vector2((rank%2) * 0.36f,-0.125f * Mathf.FloorToInt(rank/2));
+            mRankMaterial.mainTextureOffset = new Vector2((rank%2) * 0.36f,-0.125f * (rank/2));
         }
     }
     //------------------------------------------------------------

@@ -71,7 +71,7 @@ public class MotorcycleAttributeTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		MotorcycleAttributeTemplate motorcycleAttributeTemplate;
-		if (msData.TryGetValue(key.ToString(), out motorcycleAttributeTemplate))
+		if (msData.TryGetValue(key, out motorcycleAttributeTemplate))
 			return motorcycleAttributeTemplate;
 		else
 			return null;

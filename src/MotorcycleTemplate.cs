@@ -88,7 +88,7 @@ public class MotorcycleTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		MotorcycleTemplate motorcycleTemplate;
-		if (msData.TryGetValue(key.ToString(), out motorcycleTemplate))
+		if (msData.TryGetValue(key, out motorcycleTemplate))
 			return motorcycleTemplate;
 		else
 			return null;

@@ -55,7 +55,7 @@ public class QualityTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		QualityTemplate qualityTemplate;
-		if (msData.TryGetValue(key.ToString(), out qualityTemplate))
+		if (msData.TryGetValue(key, out qualityTemplate))
 			return qualityTemplate;
 		else
 			return null;

@@ -65,7 +65,7 @@ public class SoundTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		SoundTemplate soundTemplate;
-		if (msData.TryGetValue(key.ToString(), out soundTemplate))
+		if (msData.TryGetValue(key, out soundTemplate))
 			return soundTemplate;
 		else
 			return null;

@@ -55,7 +55,7 @@ public class StringTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		StringTemplate stringTemplate;
-		if (msData.TryGetValue(key.ToString(), out stringTemplate))
+		if (msData.TryGetValue(key, out stringTemplate))
 			return stringTemplate;
 		else
 			return null;

@@ -55,7 +55,7 @@ public class SuitTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		SuitTemplate suitTemplate;
-		if (msData.TryGetValue(key.ToString(), out suitTemplate))
+		if (msData.TryGetValue(key, out suitTemplate))
 			return suitTemplate;
 		else
 			return null;

@@ -67,7 +67,7 @@ public class TaskTemplate
 		List<TaskTemplate> taskTemplateList = new List<TaskTemplate>();
 		foreach (KeyValuePair<string, TaskTemplate> entry in msData)
 		{
-			if ((entry.Key.ToString() + ":").StartsWith(prefix))
+			if ((entry.Key + ":").StartsWith(prefix))
 				taskTemplateList.Add(entry.Value);
 		}
 		return taskTemplateList;
@@ -83,7 +83,7 @@ public class TaskTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		TaskTemplate taskTemplate;
-		if (msData.TryGetValue(key.ToString(), out taskTemplate))
+		if (msData.TryGetValue(key, out taskTemplate))
 			return taskTemplate;
 		else
 			return null;

@@ -75,7 +75,7 @@ public class ThemeTemplate
 		List<ThemeTemplate> themeTemplateList = new List<ThemeTemplate>();
 		foreach (KeyValuePair<string, ThemeTemplate> entry in msData)
 		{
-			if ((entry.Key.ToString() + ":").StartsWith(prefix))
+			if ((entry.Key + ":").StartsWith(prefix))
 				themeTemplateList.Add(entry.Value);
 		}
 		return themeTemplateList;

@@ -71,7 +71,7 @@ public class WeaponAttributeTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		WeaponAttributeTemplate weaponAttributeTemplate;
-		if (msData.TryGetValue(key.ToString(), out weaponAttributeTemplate))
+		if (msData.TryGetValue(key, out weaponAttributeTemplate))
 			return weaponAttributeTemplate;
 		else
 			return null;

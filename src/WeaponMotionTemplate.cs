@@ -59,7 +59,7 @@ public class WeaponMotionTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		WeaponMotionTemplate weaponMotionTemplate;
-		if (msData.TryGetValue(key.ToString(), out weaponMotionTemplate))
+		if (msData.TryGetValue(key, out weaponMotionTemplate))
 			return weaponMotionTemplate;
 		else
 			return null;

@@ -179,7 +179,7 @@ public class WeaponTemplate
 		List<WeaponTemplate> weaponTemplateList = new List<WeaponTemplate>();
 		foreach (KeyValuePair<string, WeaponTemplate> entry in msData)
 		{
-			if ((entry.Key.ToString() + ":").StartsWith(prefix))
+			if ((entry.Key + ":").StartsWith(prefix))
 				weaponTemplateList.Add(entry.Value);
 		}
 		return weaponTemplateList;
@@ -204,7 +204,7 @@ public class WeaponTemplate
 				key = key + ":" + keys[index].ToString();
 		}
 		WeaponTemplate weaponTemplate;
-		if (msData.TryGetValue(key.ToString(), out weaponTemplate))
+		if (msData.TryGetValue(key, out weaponTemplate))
 			return weaponTemplate;
 		else
 			return null;
