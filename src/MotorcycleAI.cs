@@ -168,11 +168,11 @@ public class MotorcycleAI : Motorcycle
 
         if (host)
         {
-            var hPos = host.transform.position;
-            var mPos = mSelfTrans.position;
+            var hostPos = host.transform.position;
+            var selfPos = mSelfTrans.position;
 
             // Positive means this rider is ahead of the host.
-            var distance = mPos.z - hPos.z;
+            var distance = selfPos.z - hostPos.z;
             // A rider too far ahead stops driving and waits for the host.
             if (distance > mWaitingDistance)
             {
@@ -184,7 +184,7 @@ public class MotorcycleAI : Motorcycle
                 // Within the pursuit box the rpm cap blends from the host's cap toward idlingScale
                 // when ahead or sprintScale when behind. Example: distance -5 with pursuitDistance
                 // 10 gives a factor halfway between 1 and sprintScale.
-                if (hPos.z < mMaxPursuitPos && Mathf.Abs(distance) < mPursuitDistance && Mathf.Abs(mPos.x-hPos.x) < mPursuitWidth)
+                if (hostPos.z < mMaxPursuitPos && Mathf.Abs(distance) < mPursuitDistance && Mathf.Abs(selfPos.x-hostPos.x) < mPursuitWidth)
                     mcf_max_rpm = host.attribute.mcf_max_rpm * Mathf.Lerp(1, distance > 0 ? mIdlingScale : mSprintScale, Mathf.Abs(distance) / mPursuitDistance);
                 else
                     mcf_max_rpm = host.attribute.mcf_max_rpm * mSpeedScale;
@@ -229,11 +229,11 @@ public class MotorcycleAI : Motorcycle
     //------------------------------------------------------------
     private bool BoxCast(Vector3 direction, out RaycastHit hitInfo, int layerMask)
     {
-        var bcp = mSelfTrans.position;
+        var center = mSelfTrans.position;
         // The box centre is lifted by its half-height plus 0.25 so its bottom sits 0.25 above the
         // ground and the road is not hit.
-        bcp.y = mBoxCastSize.y + 0.25f;
-        return Physics.BoxCast(bcp, mBoxCastSize, direction, out hitInfo, Quaternion.identity, mBoxCastDistance, layerMask);
+        center.y = mBoxCastSize.y + 0.25f;
+        return Physics.BoxCast(center, mBoxCastSize, direction, out hitInfo, Quaternion.identity, mBoxCastDistance, layerMask);
     }
     //------------------------------------------------------------
     private void OnRunningUpdate(ALVOFEN.LiteFSMState state)
@@ -243,13 +243,13 @@ public class MotorcycleAI : Motorcycle
 
         if (forwardHitDistance < mBoxCastDistance)
         {
-            var lfDis = leftHitDistance;
-            var rgDis = rightHitDistance;
+            var leftDis = leftHitDistance;
+            var rightDis = rightHitDistance;
             // Turning is only worth it when at least one side has more than 1 unit free; the freer
             // side wins.
-            if(lfDis > 1 || rgDis > 1)
+            if(leftDis > 1 || rightDis > 1)
             {
-                mIsTurnLeft = lfDis > rgDis;
+                mIsTurnLeft = leftDis > rightDis;
                 state.Performer.NextState = "turning";
             }
         }
